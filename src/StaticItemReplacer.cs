@@ -1,0 +1,7 @@
+using UnityEngine;
+using GGUtil;
+
+// just sits here as the component reference breaks things
+public class StaticItemReplacer : MonoBehaviour
+{
+}
