@@ -56,13 +56,9 @@ public class DeterminismTestHandler : GameHandlerBase
             Debug.LogWarning("Only available in play mode!");
     }
 
-    /// <summary>
-    /// The writeToFile argument is not passed on; this overload always records to memory only,
-    /// leaving the result in recordResult.
-    /// </summary>
     public void RecordChecksums(int numOfFrames, bool writeToFile = false)
     {
-        StartCoroutine(RecordWorld(numOfFrames, false));
+        StartCoroutine(RecordWorld(numOfFrames, writeToFile));
     }
 
     public void RunDeterminismTest()

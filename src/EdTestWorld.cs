@@ -1,3 +1,5 @@
+using WorldGun;
+
 /// <summary>
 /// Test world that runs the full gameplay system set; only position and tile position feed its
 /// checksum.
@@ -152,6 +154,9 @@ public class EdTestWorld : GameWorld
         AddSystem<ForceComboVisualSystem>();
 
         AddSystem<QuestOnInteractionSystem>();
+
+        AddSystem<TestSetTileColorSystem>();
+        AddSystem<GameplayTests.CreateTestEntityCmdSystem>();
     }
 
     protected override void AddComponentsToChecksum()

@@ -3,6 +3,7 @@ using UnityEngine;
 using Unity.Mathematics;
 using Unity.Collections;
 using Unity.Jobs;
+using Random = UnityEngine.Random;
 
 /// <summary>
 /// Draws a line of varying width into a width by height grid by sweeping a perpendicular segment

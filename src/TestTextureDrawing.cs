@@ -27,6 +27,26 @@ public class TestTextureDrawing : MonoBehaviour
 
 	public void DrawMap(int[] map, int width, int height)
 	{
+		var t = mapRenderer.sharedMaterial.mainTexture;
+		// One pixel per cell: 0 is the black background, 1 the line and 2 its centre points.
+		var c = new Texture2D (width, height);
+		Color[] colors = { Color.black, Color.white, Color.red };
+
+		for (int y = 0; y < height; y++)
+		{
+			for (int x = 0; x < width; x++)
+			{
+				c.SetPixel (x, y, colors[map[x + y * width]]);
+			}
+		}
+		c.Apply();
+
+		mapRenderer.sharedMaterial.mainTexture = c;
+
+		if (t)
+		{
+			DestroyImmediate(t);
+		}
 	}
 	#endregion
 }

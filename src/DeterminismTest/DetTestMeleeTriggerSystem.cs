@@ -7,6 +7,13 @@ using GGECS.Systems;
 using GGECS.Triggers;
 using Inventory.Unity;
 
+/// <summary>
+/// Sent to request one melee attack; it carries nothing, the attacker's MeleeComp holds the rest.
+/// </summary>
+public struct DetTestMeleeTrigger : IECSTrigger
+{
+}
+
 // ReSharper disable once CheckNamespace
 namespace DeterminismTest
 {

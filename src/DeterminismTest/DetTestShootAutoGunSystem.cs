@@ -3,6 +3,8 @@ using Unity.Burst;
 using Unity.Collections;
 using Unity.Jobs;
 using static Projectile;
+using Systems = GGECS.Systems;
+using Triggers = GGECS.Triggers;
 
 namespace DeterminismTest
 {

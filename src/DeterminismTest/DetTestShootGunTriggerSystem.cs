@@ -3,6 +3,7 @@ using Unity.Burst;
 using Unity.Collections;
 using Unity.Jobs;
 using static Projectile;
+using Triggers = GGECS.Triggers;
 
 /// <summary>
 /// Sent to request one semi-automatic shot; primaryFire picks the fire mode. isBufferedInput is not

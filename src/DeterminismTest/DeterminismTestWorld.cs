@@ -7,6 +7,7 @@ using GGUtil.Misc;
 using GGWizGun.StandardLevels;
 using GGWizGun.StandardScripts;
 using GGWorldGen;
+using WorldGun;
 using Unity.Mathematics;
 
 namespace DeterminismTest
