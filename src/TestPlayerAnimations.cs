@@ -163,8 +163,7 @@ public class TestPlayerAnimations : MonoBehaviour
         }
         else
         {
-            // An empty name clears the modifier track whatever track was asked for.
-            _skeleton.state.ClearTrack(MODIFIER_TRACK);
+            _skeleton.state.ClearTrack(track);
         }
 
     }

@@ -5,6 +5,8 @@ using UnityEngine;
 
 public static class JobsScene
 {
+    public const string Name = "jobs";
+
     public static void Run(string[] args)
     {
         EngineHost.Reset();

@@ -88,6 +88,7 @@ namespace DeterminismTest
                     if (descCopy.TryGetComponentData<PositionComp>(ref pos))
                     {
                         pos.position = new float2(r.NextFloat(-wSize, wSize), r.NextFloat(-wSize, wSize));
+                        descCopy.SetComponentData(pos);
                     }
                     
                     //create and associate

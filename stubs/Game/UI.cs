@@ -1,6 +1,6 @@
-// Stand-in for the game's UI: the UI focus (a stack of pushed dialogues; the top one has focus),
-// input handlers that act only for the focused dialogue, UIWindow, DialogBox, the aim line, the
-// animation sets and player skins. Plain rules:
+// Stand-in for the game's UI: the UI focus (a stack of pushed dialogues; the top one has focus; one
+// whose root is destroyed drops out), input handlers that act only for the focused dialogue, UIWindow,
+// DialogBox, the aim line, the animation sets and player skins. Plain rules:
 // - DialogBox: an empty label falls back to the button's default (Okay, Cancel); the one-button form
 //   adds a Cancel button that only closes the dialog when its flag is set; clicking a button closes
 //   the dialog, then runs the button's callback.
@@ -13,7 +13,7 @@ using UnityEngine.InputSystem;
 
 public class GameObjectUIDialogue
 {
-    private readonly GameObject _root;
+    internal readonly GameObject _root;
     private readonly GameObject _firstSelected;
 
     public GameObjectUIDialogue(GameObject root, GameObject firstSelected)
@@ -44,7 +44,11 @@ public static class UIDialogueStack
 {
     internal static readonly List<GameObjectUIDialogue> stack = new List<GameObjectUIDialogue>();
 
-    public static GameObjectUIDialogue GetCurrentUIFocus() => stack.Count > 0 ? stack[stack.Count - 1] : null;
+    public static GameObjectUIDialogue GetCurrentUIFocus()
+    {
+        stack.RemoveAll(d => d._root == null);
+        return stack.Count > 0 ? stack[stack.Count - 1] : null;
+    }
 }
 
 public static class UIInputEvents

@@ -13,20 +13,21 @@ using GGUtil.Hash;
 namespace GGUtil
 {
     // Writes each traced line to Output/trace.txt under the persistent data path; the first trace
-    // of a run starts the file anew, a trace after Close appends.
+    // to that path starts the file anew, a trace after Close appends.
     public static class Tracer
     {
         private static StreamWriter _writer;
-        private static bool _started;
+        private static string _path;
 
         public static void Trace(string message)
         {
-            if (_writer == null)
+            string path = GGFileIO.GetHandle(FileIOLocation.PERSISTENT_DATA_PATH, "Output/trace.txt").path;
+            if (_writer == null || path != _path)
             {
-                string path = GGFileIO.GetHandle(FileIOLocation.PERSISTENT_DATA_PATH, "Output/trace.txt").path;
+                _writer?.Dispose();
                 Directory.CreateDirectory(Path.GetDirectoryName(path));
-                _writer = new StreamWriter(path, _started) { AutoFlush = true };
-                _started = true;
+                _writer = new StreamWriter(path, path == _path) { AutoFlush = true };
+                _path = path;
             }
             _writer.WriteLine(message);
         }
@@ -50,9 +51,13 @@ namespace GGUtil
         }
     }
 
+    // The player's command line: what the host started it with (EngineHost.SetCommandLineArgs),
+    // else the process's own.
     public static class CmdArgs
     {
-        public static bool HasArgument(string argument) => Environment.GetCommandLineArgs().Contains(argument);
+        internal static string[] args;
+
+        public static bool HasArgument(string argument) => (args ?? Environment.GetCommandLineArgs()).Contains(argument);
     }
 
     public struct AssetHandle<T>

@@ -55,13 +55,16 @@ namespace GGWorldGen
             }
         }
 
-        // Nearest the midpoint first.
+        // Nearest the midpoint first; ids are renumbered in that order, as the managed Sort does.
         public static void SortByMidpoint(NativeArray<IslandCircle> circles, float2 midpoint)
         {
             var sorted = Enumerable.Range(0, circles.Length).Select(i => circles[i])
                 .OrderBy(c => math.lengthsq(c.position - midpoint)).ToArray();
             for (int i = 0; i < sorted.Length; i++)
+            {
+                sorted[i].id = i;
                 circles[i] = sorted[i];
+            }
         }
 
         // Moves the circle toward the midpoint until it rests against the packed circles: for each

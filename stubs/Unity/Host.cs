@@ -60,7 +60,10 @@ namespace UnityEngine
 
         public static void SetPersistentDataPath(string path) => Application.persistentDataPath = path;
 
-        // Destroys every object (OnDestroy runs) and clears scenes, time, input and the random seed.
+        // The command line the player is started with, as CmdArgs reads it (else the process's own).
+        public static void SetCommandLineArgs(params string[] args) => GGUtil.CmdArgs.args = args;
+
+        // Destroys every object (OnDestroy runs) and clears scenes, time, input, the random seed and the command line.
         public static void Reset()
         {
             PlayerLoop.DestroyAll(true);
@@ -74,6 +77,7 @@ namespace UnityEngine
             Application.isPlaying = false;
             Application.isEditor = false;
             Application.persistentDataPath = Application._defaultPath;
+            GGUtil.CmdArgs.args = null;
         }
     }
 }

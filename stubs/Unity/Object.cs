@@ -101,6 +101,9 @@ namespace UnityEngine
                 return null;
             if (v is Object o)
                 return map.TryGetValue(o, out var c) ? c : v;
+            // A listener on a method of an object inside the clone calls the clone's, as Unity's persistent listeners do.
+            if (v is Delegate d && d.Target is Object target && map.TryGetValue(target, out var dt))
+                return Delegate.CreateDelegate(d.GetType(), dt, d.Method);
             var t = v.GetType();
             if (t.IsPrimitive || t.IsEnum || v is string || v is Delegate || depth > 10)
                 return v;

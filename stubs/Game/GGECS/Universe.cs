@@ -69,12 +69,14 @@ public abstract class GameWorld : MonoBehaviour
         world = new ECSWorld { gameWorld = this };
         physicsWorld = new GGPhys.PhysicsWorld();
         _systems = new List<ECSSystemBase>();
+        checksumComponents.Clear();
         world.CreateSystem<GameWorldSystem>().gameWorld = this;
         AddWorldSystems();
         AddComponentsToChecksum();
     }
 
     internal IEnumerable<ECSSystemBase> systems => _systems;
+    public IReadOnlyList<ECSSystemBase> registeredSystems => _systems;
 
     internal void UpdateSystems(bool presentation)
     {
@@ -214,6 +216,7 @@ public class GameUniverse
             foreach (var system in world.world.systems)
                 system.Destroy();
         isValid = false;
+        TimeUtil.gameFrame = 0;
         worlds = new List<GameWorld>();
         mainWorld = persistentWorld = null;
     }
