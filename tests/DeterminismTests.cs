@@ -107,7 +107,7 @@ public class DeterminismTests
         Assert.Equal(10, Query(em, CompType.ReadOnly<Inventory.InventoryComp>()).Length);
         var shooters = Query(em, CompType.ReadOnly<ProjectileGunComp>()).Select(e => em.GetComponent<PositionComp>(e).position).ToArray();
         Assert.Equal(10, shooters.Distinct().Count());
-        Assert.All(shooters, p => Assert.True(math.abs(p.x) <= 95f && math.abs(p.y) <= 95f));
+        Assert.All(shooters, p => Assert.True(System.Math.Abs(p.x) <= 95f && System.Math.Abs(p.y) <= 95f));
     }
 
     [Fact]

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using GGECS;
 using GGECS.Systems;
 using GGECS.Unity;
 using Unity.Collections;

@@ -55,7 +55,6 @@ namespace Unity.Mathematics
         public static float atan2(float y, float x) => MathF.Atan2(y, x);
         public static float sqrt(float x) => MathF.Sqrt(x);
         public static float floor(float x) => MathF.Floor(x);
-        public static float abs(float x) => MathF.Abs(x);
         public static float min(float a, float b) => a < b ? a : b;
         public static float max(float a, float b) => a > b ? a : b;
         public static float clamp(float x, float a, float b) => max(a, min(b, x));
@@ -64,7 +63,6 @@ namespace Unity.Mathematics
         public static float length(float2 v) => sqrt(dot(v, v));
         public static float distancesq(float2 a, float2 b) => lengthsq(b - a);
         public static float distance(float2 a, float2 b) => length(b - a);
-        public static float2 normalize(float2 v) => v / length(v);
         public static float3 cross(float3 a, float3 b) => new float3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
         public static float3 mul(quaternion q, float3 v)
         {

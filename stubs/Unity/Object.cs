@@ -180,7 +180,6 @@ namespace UnityEngine
         public Component GetComponent(Type type) => _components.Find(type.IsInstanceOfType);
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
         public T[] GetComponents<T>() => Collect<T>(false, false, true);
-        public T GetComponentInChildren<T>(bool includeInactive = false) => First(Collect<T>(true, false, includeInactive));
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => Collect<T>(true, false, includeInactive);
         public T GetComponentInParent<T>(bool includeInactive = false) => First(Collect<T>(false, true, includeInactive));
 
@@ -217,13 +216,12 @@ namespace UnityEngine
         public Component GetComponent(Type type) => _gameObject.GetComponent(type);
         public T GetComponent<T>() => _gameObject.GetComponent<T>();
         public T[] GetComponents<T>() => _gameObject.GetComponents<T>();
-        public T GetComponentInChildren<T>(bool includeInactive = false) => _gameObject.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => _gameObject.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>(bool includeInactive = false) => _gameObject.GetComponentInParent<T>(includeInactive);
     }
 
     // World position is the plain sum of the local positions up the hierarchy.
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Transform _parent;
         internal readonly List<Transform> _children = new List<Transform>();
@@ -231,9 +229,6 @@ namespace UnityEngine
         public Vector3 localPosition;
 
         public Transform parent { get => _parent; set => SetParent(value); }
-        public int childCount => _children.Count;
-        public Transform GetChild(int index) => _children[index];
-        public IEnumerator GetEnumerator() => _children.ToArray().GetEnumerator();
 
         public void SetParent(Transform p)
         {

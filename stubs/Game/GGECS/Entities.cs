@@ -115,7 +115,6 @@ namespace GGECS
     {
         Type type { get; }
         bool Has(int entity);
-        object GetBoxed(int entity);
         void SetBoxed(int entity, object value);
         void Remove(int entity);
         uint Checksum();
@@ -127,7 +126,6 @@ namespace GGECS
 
         public Type type => typeof(T);
         public bool Has(int entity) => values.ContainsKey(entity);
-        public object GetBoxed(int entity) => values[entity];
         public void SetBoxed(int entity, object value) => values[entity] = (T)value;
         public void Remove(int entity) => values.Remove(entity);
 
@@ -252,8 +250,6 @@ namespace GGECS
             value = GetComponent<T>(entity);
             return HasComponent<T>(entity);
         }
-
-        internal object GetComponentBoxed(ECSEntity entity, Type type) => GetStore(type).GetBoxed(entity.index);
 
         public EntityArchetype GetArchetype(EntityArchetypeDesc desc) => new EntityArchetype { types = desc.types };
 
