@@ -75,7 +75,6 @@ public abstract class GameWorld : MonoBehaviour
         AddComponentsToChecksum();
     }
 
-    internal IEnumerable<ECSSystemBase> systems => _systems;
     public IReadOnlyList<ECSSystemBase> registeredSystems => _systems;
 
     internal void UpdateSystems(bool presentation)
