@@ -51,7 +51,8 @@ public class LineAlgorithm : MonoBehaviour
         float dx = p2.x - p1.x;
         float dy = p2.y - p1.y;
 
-        // When p1 equals p2, d is 0 and the direction becomes NaN.
+        // When p1 equals p2, d is 0 and the direction is NaN; t is then kept at 0, so the one
+        // step draws the start width across the point.
         float d = math.sqrt(dx * dx + dy * dy);
 
         float ndx = (p2.x - p1.x) / d;
@@ -74,7 +75,7 @@ public class LineAlgorithm : MonoBehaviour
         // 1/subDiv = 5 units apart.
         for (float i = 0; i <= d * subDiv; i++)
         {
-            float t = i / (d * subDiv);
+            float t = d == 0 ? 0 : i / (d * subDiv);
 
             // Half the width interpolated from start to end, e.g. widths 4 and 10 at t 0.5 give
             // 3.5.

@@ -64,8 +64,10 @@ public class TestSetTileColorSystem : PresentationJobComponentSystemWithData<Tes
         var activeEntities = _entities.GetActiveEntities(Allocator.Temp);
         int count = activeEntities.Keys.Length;
         for (int i = 0; i < count; i++) {
-            // Uses data.tm directly, so the tilemap must be set when focus is lost.
-            data.tm.SetTile(activeEntities.Values[i], null);
+            // Skips the tilemap when it is unset, as the update does; the entities are still forgotten.
+            if (data.tm != null) {
+                data.tm.SetTile(activeEntities.Values[i], null);
+            }
         }
 
         activeEntities.Dispose();

@@ -64,4 +64,25 @@ public class CirclesTests
         b.Separate();
         AssertApart(Circles(b));
     }
+
+    [Fact]
+    public void ACircleStartingNearTheCentreIsPackedClearOfTheCentreCircle()
+    {
+        var m = Load(CirclesScene.Build);
+        m.circleCount = 2;
+        m.SetUp();
+        var u = (List<Circle>)F(m, "_unpacked");
+        (u[0].position, u[1].position) = (new Vector3(0.6f, 0.3f), new Vector3(1f, 0.7f));
+        m.PackAll();
+        AssertApart(Circles(m));
+
+        var b = Load(CirclesBurstedScene.Build);
+        b.circleCount = 2;
+        b.SetUp();
+        var a = (NativeArray<IslandCircle>)F(b, "_circles");
+        a[0] = new IslandCircle { position = new Unity.Mathematics.float2(0.6f, 0.3f), collisionRadius = a[0].collisionRadius };
+        a[1] = new IslandCircle { id = 1, position = new Unity.Mathematics.float2(1f, 0.7f), collisionRadius = a[1].collisionRadius };
+        b.PackAll();
+        AssertApart(Circles(b));
+    }
 }

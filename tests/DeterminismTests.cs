@@ -145,5 +145,8 @@ public class DeterminismTests
 
         Assert.Equal(4 * 20, spells.Length);
         Assert.All(spells, e => Assert.NotEqual(0f, math.lengthsq(em.GetComponent<HeadingComp>(e).heading)));
+        Assert.All(spells, e => Assert.True(em.GetComponent<ImpactorComp>(e).desc.hasApplier || em.GetComponent<ImpactorComp>(e).desc.hasElectricArc || em.GetComponent<ImpactorComp>(e).desc.hasPoisonStack));
+        var positions = spells.Select(e => em.GetComponent<PositionComp>(e).position).ToArray();
+        Assert.Contains(positions, p => p.x > 0 && p.y < 0);
     }
 }

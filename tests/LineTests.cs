@@ -14,6 +14,15 @@ public class LineTests
     }
 
     [Fact]
+    public void LineWithoutLengthDrawsItsStartWidthAcrossThePoint()
+    {
+        string output = Capture.Output(() => LineScene.Run(new[] { "5", "5", "5", "5", "4", "4" }));
+
+        var rows = Enumerable.Range(0, 20).Select(k => k == 14 ? "...##o##" + new string('.', 32) : new string('.', 40));
+        Assert.Contains("texture 40x20\n" + string.Join("\n", rows) + "\nClearMap", output);
+    }
+
+    [Fact]
     public void RandomLineStartsOnAWholeGridCellMarkedAsCentre()
     {
         EngineHost.Reset();

@@ -62,7 +62,6 @@ public static class SpawnEnemiesScene
             templates.SetActive(false);
             s.enemyButtonPrefab = new GameObject("EnemyButton").AddComponent<TestSpawnEnemyButton>();
             s.enemyButtonPrefab.transform.SetParent(templates.transform);
-            s.enemyButtonPrefab.parent = s;
             s.enemyButtonPrefab.icon = s.enemyButtonPrefab.gameObject.AddComponent<Image>();
             s.enemyButtonPrefab.gameObject.AddComponent<Button>().onClick.AddListener(s.enemyButtonPrefab.SpawnEnemy);
             s.enemyList = new[] { Enemy("Slime", 30), Enemy("Bat", 12), new EnemySpawner { icon = new Sprite { name = "missing" } } };

@@ -36,12 +36,9 @@ public static class TilesScene
         Step(tilemap, "3 entities appear", true);
         em.DestroyEntity(entities[1]);
         Step(tilemap, "entity at 2,1 destroyed", true);
-        if (withTilemap)
-        {
-            game.LoseFocus();
-            Step(tilemap, "focus lost", false);
-            Step(tilemap, "next frame", true);
-        }
+        game.LoseFocus();
+        Step(tilemap, "focus lost", false);
+        Step(tilemap, "next frame", true);
     }
 
     static void Step(Tilemap tilemap, string what, bool frame)

@@ -64,8 +64,8 @@ namespace CircleAlgorithms
 
         public void Separate()
         {
-            // Seeded from 0 to 9999 because a Unity.Mathematics Random must not have a zero seed.
-            var rand = new Unity.Mathematics.Random((uint)UnityEngine.Random.Range(0, 10000));
+            // Seeded from 1 to 9999 because a Unity.Mathematics Random must not have a zero seed.
+            var rand = new Unity.Mathematics.Random((uint)UnityEngine.Random.Range(1, 10000));
             PackIslandJob.Separate(_circles, -mapSize / 2, mapSize / 2, 100, ref rand);
         }
 

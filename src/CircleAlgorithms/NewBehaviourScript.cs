@@ -223,8 +223,9 @@ namespace CircleAlgorithms
             // Sort packed by space to this circle
             _packed.Sort((a, b) => a.SpaceBetween(firstCircle).CompareTo(b.SpaceBetween(firstCircle)));
 
-            // The best position starts at the origin, so the first circle lands at the center and
-            // a candidate wins only if it is nearer the circle's start than the origin is.
+            // The best position starts at the origin, so the first circle lands at the center, and
+            // moves out along the circle's heading to the farthest touching spot, which clears
+            // every packed circle on that line.
             Vector3 bestPosition = Vector3.zero;
             for (int i = 0; i < _packed.Count; i += 1)
             {
@@ -244,8 +245,8 @@ namespace CircleAlgorithms
                     // Collide & resolve position: bring away
                     var resolveP = ResolveCollision(firstCircle.position.normalized, _packed[i].position, p, rR);
 
-                    // Keeps the candidate closest to the circle's starting position.
-                    if ((resolveP - firstCircle.position).sqrMagnitude < (bestPosition - firstCircle.position).sqrMagnitude)
+                    // Keeps the candidate farthest out along the circle's heading.
+                    if (Vector3.Dot(resolveP - bestPosition, firstCircle.position) > 0)
                     {
                         bestPosition = resolveP;
                     }

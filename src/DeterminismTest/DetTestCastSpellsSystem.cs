@@ -116,7 +116,7 @@ namespace DeterminismTest
                     var halfSize = (worldSize - 50f) / 2f;
                     // The random values come from r, seeded per frame, so a position repeats for
                     // the same frame and system.
-                    float2 xy = new float2(r.NextFloat(-halfSize), r.NextFloat(halfSize));
+                    float2 xy = new float2(r.NextFloat(-halfSize, halfSize), r.NextFloat(-halfSize, halfSize));
                     pos.position = xy;
                     entityBuffer.EnqueueSetComponent(entity, pos, i);
 
@@ -166,8 +166,7 @@ namespace DeterminismTest
 
                     var comp = new ImpactorComp();
                     comp.desc = impactDesc;
-                    // This uses sort index 0 while the other sets on this entity use i.
-                    entityBuffer.EnqueueSetComponent(entity, comp, 0);
+                    entityBuffer.EnqueueSetComponent(entity, comp, i);
                 }
             }
 

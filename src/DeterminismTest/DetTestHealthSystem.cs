@@ -106,9 +106,9 @@ namespace DeterminismTest
 
             public void Execute(ECSEntity entity, int index)
             {
-                // Damage, heal and fire use the same seed arguments for each entity and frame, so
-                // their first rolls match: an entity that gets damaged is also healed and set
-                // alight in that same frame.
+                // Damage and fire use the same seed arguments for each entity and frame, so their
+                // first rolls match: an entity that gets damaged is also set alight in that same
+                // frame. Heal seeds in another order, so its rolls differ.
                 var random = MathUtil.GetRandom(systemId, MathUtil.GetRandomSeed(gameFrame), index);
                 // A roll of 0 to 9 that is below 2 gives about a 20% chance per entity per frame.
                 // The amount then falls between 1 and 9.
@@ -134,7 +134,7 @@ namespace DeterminismTest
 
             public void Execute(ECSEntity entity, int index)
             {
-                var random = MathUtil.GetRandom(systemId, MathUtil.GetRandomSeed(gameFrame), index);
+                var random = MathUtil.GetRandom(MathUtil.GetRandomSeed(gameFrame), systemId, index);
                 if (random.NextInt(0, 10) < 2)
                 {
                     var amount = random.NextInt(1, 10);

@@ -104,6 +104,7 @@ namespace DeterminismTest
 			UsesHelper<GamePhysicsHelper>();
 			UsesHelper<FactionsHelper>();
 			UsesHelper<Inventory.InventoryHelper>();
+			UsesHelper<TutorialFlagsHelper>();
 		}
 
 		/// <summary>

@@ -44,6 +44,7 @@ namespace GameplayTests
                 var butt = Instantiate(enemyButtonPrefab, container);
                 butt.icon.sprite = enemyList[i].icon;
 
+                butt.parent = this;
                 butt.index = i;
             }
         }

@@ -69,7 +69,8 @@ namespace GGWorldGen
 
         // Moves the circle toward the midpoint until it rests against the packed circles: for each
         // packed circle met on the line from the circle to the midpoint, the spot on that line where
-        // they touch; the one nearest the circle's start wins, the midpoint when none is nearer.
+        // they touch; the one farthest out along the heading wins, so it clears every packed circle
+        // on that line, the midpoint when none is met.
         public static IslandCircle PackOne(IslandCircle circle, NativeList<IslandCircle> alreadyPacked, float2 midpoint)
         {
             var order = Enumerable.Range(0, alreadyPacked.Length)
@@ -85,7 +86,7 @@ namespace GGWorldGen
                 {
                     float leg3 = math.distance(p, packed.position);
                     float2 resolved = p + heading * math.sqrt(rR * rR - leg3 * leg3);
-                    if (math.distancesq(resolved, circle.position) < math.distancesq(best, circle.position))
+                    if (math.dot(resolved - best, heading) > 0)
                         best = resolved;
                 }
             }
