@@ -339,10 +339,10 @@ namespace CircleAlgorithms
             // Hypotheneuse is distance between the closest point and p1 and p3 relativelyy
             // Leg 2 is distance between current point and the second location to be moved
             // Leg 1 is distance between current point and second locatio with relative to p2
-            float leg3Sqrd = (point - nearestP).magnitude;
+            float leg3 = (point - nearestP).magnitude;
 
             // Since we are pushing the target circle to a farther location, we are increasing place this much:
-            float leg2 = Mathf.Sqrt(targetDistance * targetDistance - leg3Sqrd * leg3Sqrd);
+            float leg2 = Mathf.Sqrt(targetDistance * targetDistance - leg3 * leg3);
 
             // Target Circle is now moved some distance in this 
             return nearestP + heading * leg2;
