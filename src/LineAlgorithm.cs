@@ -64,9 +64,9 @@ public class LineAlgorithm : MonoBehaviour
         p.y = dx;
         // Angle of the perpendicular (-dy, dx), used to place both edges w either side of the
         // centre.
-        float ret = Mathf.Atan2(p.y, p.x);
-        float sin = math.sin(ret);
-        float cos = math.cos(ret);
+        float angle = Mathf.Atan2(p.y, p.x);
+        float sin = math.sin(angle);
+        float cos = math.cos(angle);
 
         ndx /= subDiv;
         ndy /= subDiv;

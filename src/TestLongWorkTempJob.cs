@@ -25,13 +25,14 @@ public class TestLongWorkTempJob : MonoBehaviour
 
         public unsafe void Execute()
         {
-            // Persistent allocation outlives this job; J2 must run afterwards to free it.
+            // Persistent allocation outlives this job; FreePersistentDataJob must run afterwards to
+            // free it.
             UnsafeList* listBroken = UnsafeList.Create(4, 4, 4, Allocator.Persistent);
             item.SetValue((ulong)listBroken);
         }
     }
 
-    struct J2 : IJob
+    struct FreePersistentDataJob : IJob
     {
         public GGUtil.Containers.NativeItem<ulong> item;
 

@@ -35,7 +35,7 @@ public class TestPlayerAnimations : MonoBehaviour
     private const int BASE_TRACK = 0;
     private const int AIM_TRACK = 1;
     private const int MODIFIER_TRACK = 2;
-    private const int DRAW_ORDER = 3;
+    private const int DRAW_ORDER_TRACK = 3;
     /// <summary>
     /// Upper bounds of the first four aim sectors on the 0 to 180 scale; anything from 147.5 up
     /// uses the fifth aim animation.
@@ -257,11 +257,11 @@ public class TestPlayerAnimations : MonoBehaviour
         }
         if (!string.IsNullOrEmpty(drawOrderAnimation))
         {
-            PlayAnimationOnTrack(DRAW_ORDER, drawOrderAnimation, true);
+            PlayAnimationOnTrack(DRAW_ORDER_TRACK, drawOrderAnimation, true);
         }
         else
         {
-            _skeleton.state.ClearTrack(DRAW_ORDER);
+            _skeleton.state.ClearTrack(DRAW_ORDER_TRACK);
         }
     }
 

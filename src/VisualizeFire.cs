@@ -31,9 +31,9 @@ public class VisualizeFire : MonoBehaviour
                 emission.enabled = true;
                 // Clamping keeps any temperature level inside the array; a level past the end uses
                 // the last rate. An empty array makes the index -1 and fails.
-                var emissionRateIndex = emissionRates[
+                var emissionRate = emissionRates[
                     Mathf.Clamp(ElementsUtil.GetLevelIndex(temperatureComp), 0, emissionRates.Length - 1)];
-                emission.rateOverTime = emissionRateIndex;
+                emission.rateOverTime = emissionRate;
             }
             else {
                 var emission = _system.emission;

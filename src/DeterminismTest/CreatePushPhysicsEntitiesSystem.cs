@@ -176,10 +176,10 @@ namespace DeterminismTest
                 // Seeded per frame, system and index, so each body decides the same way in both
                 // runs.
                 var r = GGUtil.Math.MathUtil.GetRandom(systemId, GGUtil.Math.MathUtil.GetRandomSeed(gameFrame), index);
-                var limit = r.NextInt(0, MAX_CREATE_DESTROY);
+                var when = r.NextInt(0, MAX_CREATE_DESTROY);
                 // A body is pushed only when its index mod 50 equals a draw from 0 to 49, so about
                 // one in fifty is pushed per frame.
-                if (index % MAX_CREATE_DESTROY != limit)
+                if (index % MAX_CREATE_DESTROY != when)
                 {
                     return;
                 }

@@ -173,10 +173,10 @@ namespace DeterminismTest
             /// <summary>
             /// T only constrains the call; the applier stores just the impact type and potency.
             /// </summary>
-            private void AddElement<T>(ImpactType type, ref ImpactDesc desc, float value1) where T : struct, IApplied
+            private void AddElement<T>(ImpactType type, ref ImpactDesc desc, float potency) where T : struct, IApplied
             {
                 var app = new ImpactApplier();
-                app.potency = value1;
+                app.potency = potency;
                 app.type = type;
                 desc.Add(app);
             }
