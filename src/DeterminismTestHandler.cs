@@ -193,7 +193,7 @@ public class DeterminismTestHandler : GameHandlerBase
 
             TraceChunks();
 
-            Debug.LogError($"Dettest checksum mismatch on frame {0}");
+            Debug.LogError("Dettest checksum mismatch on frame 0");
             yield break;
         }
 

@@ -67,8 +67,7 @@ public class TestLongWorkTempJob : MonoBehaviour
 
             handle = new JobHandle();
             for (int i = 0; i < iterations; i++) {
-                var job = handle;
-                job = new EmptyJob().Schedule(job);
+                var job = new EmptyJob().Schedule(handle);
 
                 // Folds every new job into the running handle, timing CombineDependencies inside a
                 // long chain.

@@ -108,7 +108,6 @@ namespace CircleAlgorithms
                     var c = _circles[i];
                     if (c.regions.IsCreated)
                     {
-                        c = _circles[i];
                         c.Dispose();
                     }
                 }

@@ -193,7 +193,7 @@ namespace DeterminismTest
                 var dir = Unity.Mathematics.math.mul(Unity.Mathematics.quaternion.RotateZ(r.NextInt(0, 360)), new Unity.Mathematics.float3(0, 1, 0));
                 var newDir = new Unity.Mathematics.float2(dir.x, dir.y) * r.NextInt(1, MAX_CREATE_DESTROY);
                 
-                buffer.AddForce(entity, new float2(newDir.x, newDir.y), ForceType.Impulse, index);
+                buffer.AddForce(entity, newDir, ForceType.Impulse, index);
             }
         }
 
@@ -308,7 +308,7 @@ namespace DeterminismTest
             physicsEntityDesc.isSleepable = true;
             physicsEntityDesc.collisionData = new ColliderData();
             // Draws 1 to 3 so the collider type is never value 0.
-            physicsEntityDesc.collisionData.type = (ColliderType) (byte) (r.NextInt(3) + 1);
+            physicsEntityDesc.collisionData.type = (ColliderType) (r.NextInt(3) + 1);
             
             if (physicsEntityDesc.collisionData.type == ColliderType.Box)
             {
